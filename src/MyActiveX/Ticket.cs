@@ -693,8 +693,11 @@ namespace MyActiveX
             try
             {
                 bitmap = new System.Drawing.Bitmap(ms);
+                // Mono's Bitmap takes any bytes; reading the size is what throws for a non-image.
+                var tamano = bitmap.Size;
             }
             catch(Exception e){
+                bitmap = null;
                 System.Diagnostics.Debug.WriteLine(e.Message);
             }
             

@@ -72,7 +72,7 @@ namespace iTextSharp.text.pdf
             {
                 for (int j = 0; (j <= (matriz[i].Length - 1)); j++)
                 {
-                    if ((matriz[j][i] == 0))
+                    if ((matriz[j][i] != 0))
                     {
                         gPicture.FillRectangle(Brushes.Black, i, j, 1, 1);
                     }
