@@ -23,3 +23,12 @@ for queue in POS TSC_TTP-244_Plus LabelWriter450; do
     lpadmin -p $queue -E -v spoolfile:/var/spool/myactivex/$queue -m raw 2> /dev/null
 done
 lpadmin -d POS
+
+# The customer display: a serial port that Mono lists (/dev/ttyUSB9), a pty pair whose far end is the display
+# stand-in, recording what it receives in /var/spool/myactivex/VFD/display.bin. /dev/ttyUSB8 has no device behind it.
+mkdir -p /run/myactivex /var/spool/myactivex/VFD
+for port in 9 8; do
+    pgrep -f "link=/dev/ttyUSB$port " > /dev/null || setsid socat pty,raw,echo=0,link=/dev/ttyUSB$port pty,raw,echo=0,link=/run/myactivex/peer$port < /dev/null > /dev/null 2>&1 &
+done
+for i in $(seq 50); do [ -e /run/myactivex/peer9 ] && [ -e /run/myactivex/peer8 ] && break; sleep 0.1; done
+pgrep -f vfd/display.py > /dev/null || setsid python3 vfd/display.py /run/myactivex/peer9 /var/spool/myactivex/VFD/display.bin < /dev/null > /dev/null 2>&1 &

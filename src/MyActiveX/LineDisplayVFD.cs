@@ -99,8 +99,9 @@ namespace MyActiveX
 
                         //Wait for data
                         Thread.Sleep(400);
+                        // Mono's ReadExisting waits for a byte when none has come; .NET returns "" at once.
                         string response =
-                            serial.ReadExisting();
+                            serial.BytesToRead > 0 ? serial.ReadExisting() : "";
                         if (response.Equals("") == false)
                         {
                             if (response.Substring(0, 1).Equals("F") == true)
