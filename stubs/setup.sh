@@ -2,6 +2,7 @@
 # Installs the Debian packages that the build, the run and the tests need, builds the native stand-ins and sets up the
 # printer stand-ins under CUPS. Run as root; safe to run twice.
 set -euo pipefail
+trap 'echo "stubs/setup.sh failed at line $LINENO" >&2' ERR
 cd "$(dirname "$0")"
 packages="mono-complete libgdiplus xvfb xauth cups cups-client cups-bsd libcups2-dev gcc socat poppler-utils fonts-dejavu-core python3"
 if ! dpkg -s $packages > /dev/null 2>&1; then
@@ -17,7 +18,7 @@ gcc -Wall -shared -fPIC -O2 -o native/out/libptymodem.so native/ptymodem.c -ldl
 # The printers: raw CUPS queues whose device is the spoolfile backend, one spool folder each. POS is the default.
 install -m 0700 native/spoolfile /usr/lib/cups/backend/spoolfile
 pgrep -x cupsd > /dev/null || /usr/sbin/cupsd
-for i in $(seq 50); do lpstat -r > /dev/null 2>&1 && break; sleep 0.2; done
+for i in $(seq 100); do lpstat -r 2> /dev/null | grep -qx "scheduler is running" && break; sleep 0.2; done
 for queue in POS TSC_TTP-244_Plus LabelWriter450; do
     mkdir -p /var/spool/myactivex/$queue
     lpadmin -p $queue -E -v spoolfile:/var/spool/myactivex/$queue -m raw 2> /dev/null
