@@ -17,8 +17,10 @@ gcc -Wall -shared -fPIC -O2 -o native/out/libptymodem.so native/ptymodem.c -ldl
 
 # The printers: raw CUPS queues whose device is the spoolfile backend, one spool folder each. POS is the default.
 install -m 0700 native/spoolfile /usr/lib/cups/backend/spoolfile
-pgrep -x cupsd > /dev/null || /usr/sbin/cupsd
-for i in $(seq 100); do lpstat -r 2> /dev/null | grep -qx "scheduler is running" && break; sleep 0.2; done
+running() { lpstat -r 2> /dev/null | grep -qx "scheduler is running"; }
+running || /usr/sbin/cupsd || true
+for i in $(seq 100); do running && break; sleep 0.2; done
+running
 for queue in POS TSC_TTP-244_Plus LabelWriter450; do
     mkdir -p /var/spool/myactivex/$queue
     lpadmin -p $queue -E -v spoolfile:/var/spool/myactivex/$queue -m raw 2> /dev/null
