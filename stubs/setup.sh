@@ -31,7 +31,9 @@ lpadmin -d POS
 # stand-in, recording what it receives in /var/spool/myactivex/VFD/display.bin. /dev/ttyUSB8 has no device behind it.
 mkdir -p /run/myactivex /var/spool/myactivex/VFD
 for port in 9 8; do
-    pgrep -f "link=/dev/ttyUSB$port " > /dev/null || setsid socat pty,raw,echo=0,link=/dev/ttyUSB$port pty,raw,echo=0,link=/run/myactivex/peer$port < /dev/null > /dev/null 2>&1 &
+    pgrep -f "link=/dev/ttyUSB$port " > /dev/null ||
+        { setsid socat pty,raw,echo=0,link=/dev/ttyUSB$port pty,raw,echo=0,link=/run/myactivex/peer$port < /dev/null > /dev/null 2>&1 & }
 done
 for i in $(seq 50); do [ -e /run/myactivex/peer9 ] && [ -e /run/myactivex/peer8 ] && break; sleep 0.1; done
-pgrep -f vfd/display.py > /dev/null || setsid python3 vfd/display.py /run/myactivex/peer9 /var/spool/myactivex/VFD/display.bin < /dev/null > /dev/null 2>&1 &
+pgrep -f vfd/display.py > /dev/null ||
+    { setsid python3 vfd/display.py /run/myactivex/peer9 /var/spool/myactivex/VFD/display.bin < /dev/null > /dev/null 2>&1 & }
