@@ -121,8 +121,8 @@ namespace iTextSharp.text
                         if (cell.Image != null)
                         {
                             double iw = cell.Image.ScaledWidth, ih = cell.Image.ScaledHeight;
-                            var box = new PdfRectangle(Align(cell.HorizontalAlignment, cx, cw, iw), y - Padding - ih,
-                                Align(cell.HorizontalAlignment, cx, cw, iw) + iw, y - Padding);
+                            double ix = Align(cell.HorizontalAlignment, cx, cw, iw);
+                            var box = new PdfRectangle(ix, y - Padding - ih, ix + iw, y - Padding);
                             if (cell.Image.IsJpeg) page.AddJpeg(cell.Image.Bytes, box); else page.AddPng(cell.Image.Bytes, box);
                         }
                         else if (!string.IsNullOrEmpty(cell.Phrase.Text))
