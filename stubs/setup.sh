@@ -30,6 +30,7 @@ lpadmin -d POS
 # The customer display: a serial port that Mono lists (/dev/ttyUSB9), a pty pair whose far end is the display
 # stand-in, recording what it receives in /var/spool/myactivex/VFD/display.bin. /dev/ttyUSB8 has no device behind it.
 mkdir -p /run/myactivex /var/spool/myactivex/VFD
+touch /var/spool/myactivex/VFD/display.bin
 for port in 9 8; do
     pgrep -f "link=/dev/ttyUSB$port " > /dev/null ||
         { setsid socat pty,raw,echo=0,link=/dev/ttyUSB$port pty,raw,echo=0,link=/run/myactivex/peer$port < /dev/null > /dev/null 2>&1 & }

@@ -290,9 +290,6 @@ namespace MyActiveX
         /// The same library where a 32-bit installer puts it on 64-bit Windows.
         /// </summary>
         [DllImport(@"C:\Program Files (x86)\JalnotecSistemas\GarneTor\TSCLIB.dll")]
-        public static extern int about();
-
-        [DllImport(@"C:\Program Files (x86)\JalnotecSistemas\GarneTor\TSCLIB.dll")]
         public static extern int openport(string printername);
 
         [DllImport(@"C:\Program Files (x86)\JalnotecSistemas\GarneTor\TSCLIB.dll")]
@@ -305,27 +302,12 @@ namespace MyActiveX
         public static extern int closeport();
 
         [DllImport(@"C:\Program Files (x86)\JalnotecSistemas\GarneTor\TSCLIB.dll")]
-        public static extern int downloadpcx(string filename, string image_name);
-
-        [DllImport(@"C:\Program Files (x86)\JalnotecSistemas\GarneTor\TSCLIB.dll")]
-        public static extern int formfeed();
-
-        [DllImport(@"C:\Program Files (x86)\JalnotecSistemas\GarneTor\TSCLIB.dll")]
-        public static extern int nobackfeed();
-
-        [DllImport(@"C:\Program Files (x86)\JalnotecSistemas\GarneTor\TSCLIB.dll")]
         public static extern int printerfont(string x,string y, string fonttype, string rotation, string xmul, string ymul, string text);
 
         [DllImport(@"C:\Program Files (x86)\JalnotecSistemas\GarneTor\TSCLIB.dll")]
         public static extern int printlabel(string set, string copy);
 
         [DllImport(@"C:\Program Files (x86)\JalnotecSistemas\GarneTor\TSCLIB.dll")]
-        public static extern int sendcommand(string printercommand);
-
-        [DllImport(@"C:\Program Files (x86)\JalnotecSistemas\GarneTor\TSCLIB.dll")]
         public static extern int setup(string width, string height, string speed, string density, string sensor, string vertical, string offset);
-
-        [DllImport(@"C:\Program Files (x86)\JalnotecSistemas\GarneTor\TSCLIB.dll")]
-        public static extern int windowsfont(int x, int y, int fontheight, int rotation, int fontstyle, int fontunderline, string szFaceName, string content);
     }
 }
