@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace MyActiveX.Tests
@@ -90,22 +91,31 @@ namespace MyActiveX.Tests
             Assert.Equal("S", servicio.CONECTADO);
             servicio.IniciaConexion();
             Assert.Equal("S", servicio.CONECTADO);
-            Assert.True(Hub().Count(l => l.StartsWith("CONNECT")) >= 2);
-            Assert.Contains(Hub(), l => l.StartsWith("ABORT"));
+            // Only the old connection is stopped; the one that replaced it stays.
+            Assert.Equal(2, Hub().Count(l => l.StartsWith("CONNECT")));
+            Assert.Single(Hub(), l => l.StartsWith("ABORT"));
             servicio.DesconectarHubVentas();
         }
 
         [Fact]
-        public void MissingSettingsAndMissingServerAreReported()
+        public async Task MissingSettingsAndMissingServerAreReported()
         {
             var servicio = Servicio();
             servicio.IdEmpresas = "";
             Assert.Equal("NO|No estan definidos los parametros de conexion al HUB", servicio.conectarHubVentas());
-            // With RECONECTAR "SI" the Disconnected handler retries at once, and the call does not come back.
+            // With RECONECTAR "SI" the call comes back, and the failed start is tried again later.
             servicio = Servicio();
             servicio.ServerURL = "http://127.0.0.1:1/";
-            servicio.RECONECTAR = "NO";
-            Assert.Equal("NO|No es posible conectar al servidor", servicio.conectarHubVentas());
+            var intento = Task.Run(() => servicio.conectarHubVentas());
+            bool volvio = await Task.WhenAny(intento, Task.Delay(15000)) == intento;
+            servicio.ServerURL = url;
+            try
+            {
+                Assert.True(volvio);
+                Assert.Equal("NO|No es posible conectar al servidor", await intento);
+                Esperar(() => servicio.CONECTADO == "S");
+            }
+            finally { servicio.DesconectarHubVentas(); }
         }
     }
 }

@@ -87,6 +87,8 @@ namespace MyActiveX.Tests
         {
             using (var qr = new BarcodeQRCode("https://tienda.example/f/1", 200, 200, null).GetImage())
                 Assert.Equal("https://tienda.example/f/1", new ZXing.BarcodeReader().Decode(qr)?.Text);
+            using (var qr = new BarcodeQRCode("https://tienda.example/f/1", 300, 200, null).GetImage())
+                Assert.Equal("https://tienda.example/f/1", new ZXing.BarcodeReader().Decode(qr)?.Text);
         }
     }
 }

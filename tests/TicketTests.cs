@@ -14,6 +14,10 @@ namespace MyActiveX.Tests
 
         static string Item(int n) => $"Producto {n}¬{n}¬{n}000¬1000¬0¬P{n:00}¬19";
 
+        static string[] Paginas(string[] lines) => lines.Where(l => l.StartsWith("www.tienda.example - Pag. ")).ToArray();
+
+        static readonly string[] DosPaginas = { "www.tienda.example - Pag. 1 de 2", "www.tienda.example - Pag. 2 de 2" };
+
         [Fact]
         public void SaleTicketIsCentredAlignedDottedAndCut()
         {
@@ -47,6 +51,17 @@ namespace MyActiveX.Tests
             Assert.EndsWith("   19           1        1000           0        1000 ", lines.First(l => l.StartsWith("P01")));
             Assert.Contains(Pie133.Substring(0, 95) + new string(' ', 38), lines);
             Assert.StartsWith("FECHA: ", lines[1]);
+            // A second invoice on the same Ticket counts its own pages, and a short footer line is padded to 133.
+            var ticket = new Ticket();
+            for (int vez = 0; vez < 2; vez++)
+            {
+                for (int n = 1; n <= 13; n++)
+                    ticket.AddItem($"{n}", $"Producto {n}", $"{n}000", "1000", "0", $"P{n:00}", "19");
+                ticket.AddFooterLine("Gracias");
+                lines = Lines(Spool.Text(Queue, () => ticket.PrintTicket(3)));
+                Assert.Equal(DosPaginas, Paginas(lines));
+                Assert.Contains("Gracias".PadRight(133), lines);
+            }
         }
 
         [Fact]
@@ -83,6 +98,11 @@ namespace MyActiveX.Tests
                 "AVERIAS¢F-10¬Caja rota¬3¬1|¢¢" + Pie133 + "¢3")));
             Assert.Equal("F-10        " + "Caja rota".PadRight(98) + "          3           1 ", lines.First(l => l.StartsWith("F-10")));
             Assert.Contains("www.tienda.example - Pag. 1 de 1", lines);
+            // Thirteen items make two pages, each with the short footer line padded to 133.
+            string detalle = string.Concat(Enumerable.Range(1, 13).Select(n => $"F-{n}¬Caja¬{n}¬0|"));
+            lines = Lines(Spool.Text(Queue, () => new ClsImprimirLOCAL().fnImprimirAveriasMc("AVERIAS¢" + detalle + "¢¢Firma¢3")));
+            Assert.Equal(DosPaginas, Paginas(lines));
+            Assert.Equal(2, lines.Count(l => l == "Firma".PadRight(133)));
         }
 
         [Fact]
@@ -95,6 +115,14 @@ namespace MyActiveX.Tests
             Assert.Equal("FV-1        " + "Abono factura".PadRight(98) + "      20000       80000 ", recibos[0].First(l => l.StartsWith("FV-")));
             Assert.Equal("RECIBO 2", recibos[1][0]);
             Assert.StartsWith("FV-2 ", recibos[1].First(l => l.StartsWith("FV-")));
+            // Each group of thirteen items counts its own two pages, and a short footer line is padded to 133.
+            string detalle = string.Concat(Enumerable.Range(1, 13).Select(n => $"FV-{n}¬Abono¬{n}000¬0|"));
+            recibos = Spool.Jobs(Queue, 2, () => new ClsImprimirLOCAL().fnImprimirAbonoMc(
+                "RECIBO 1¥RECIBO 2¢" + detalle + "¥" + detalle + "¢¢Firma 1¥Firma 2¢3"))
+                .Select(j => Lines(System.Text.Encoding.UTF8.GetString(j))).ToArray();
+            Assert.Equal(DosPaginas, Paginas(recibos[0]));
+            Assert.Equal(DosPaginas, Paginas(recibos[1]));
+            Assert.Contains("Firma 2".PadRight(133), recibos[1]);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.AspNet.SignalR.Client;
 using Microsoft.AspNet.SignalR.Client.Hubs;
@@ -74,7 +75,12 @@ namespace MyActiveX
                             escribirTexto("Estado Conexion: " + change.NewState.ToString() + " -- Id: " + IdServicioWIN, "ESTADO");
                             if(RECONECTAR == "SI")
                             {
-                                conectarHubVentas();
+                                // A start that failed is tried again after a pause on another thread, so an
+                                // unreachable server is not retried in a tight loop nested in this handler.
+                                if (change.OldState.ToString() == "Connecting")
+                                    Task.Delay(5000).ContinueWith(t => { if (RECONECTAR == "SI") conectarHubVentas(); });
+                                else
+                                    conectarHubVentas();
                             }                            
                         }
                     }
@@ -184,10 +190,12 @@ namespace MyActiveX
                             if (Connection != null)
                             {
                                 // RECONECTAR is set to "SI" before Stop, so the Disconnected
-                                // handler reconnects using the current settings.
+                                // handler reconnects using the current settings. That handler
+                                // replaces Connection, so the old one is kept to dispose it.
+                                HubConnection anterior = Connection;
                                 RECONECTAR = "SI";
-                                Connection.Stop();
-                                Connection.Dispose();
+                                anterior.Stop();
+                                anterior.Dispose();
                             }
                         }
                         catch (Exception ex)

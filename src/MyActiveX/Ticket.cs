@@ -666,8 +666,8 @@ namespace MyActiveX
 
         public static byte[] Convertir_Imagen_Bytes(System.Drawing.Image img)
         {
-            // The image goes through a temporary PNG file, which is not deleted here. Read copies
-            // at most the file length in a single call.
+            // The image goes through a temporary PNG file, deleted once read. Read copies at most
+            // the file length in a single call.
             string tmpFileName = Path.GetTempFileName();
             FileStream fs = new FileStream(tmpFileName, FileMode.OpenOrCreate, FileAccess.ReadWrite);
             img.Save(fs, ImageFormat.Png);
@@ -676,6 +676,7 @@ namespace MyActiveX
             Byte[] documentBytes = new Byte[iFileSize];
             fs.Read(documentBytes, 0, iFileSize);
             fs.Close();
+            File.Delete(tmpFileName);
 
             return documentBytes;
         }
@@ -893,11 +894,10 @@ namespace MyActiveX
 					printLine = line + EspacioName;
 				}
                 line = oItem.GetItemCantidad(item);
-				// A quantity longer than 4 characters is cut to 3, not 4, so the line comes out
-				// one column short.
+				// A quantity longer than 4 characters is cut to 4.
 				if(line.Length > 4)
 				{
-					printLineCant = line.Substring(0,3);
+					printLineCant = line.Substring(0,4);
 				}
 				else
 				{
@@ -1200,6 +1200,7 @@ namespace MyActiveX
             // The 133-column layouts print 12 item lines per page. For example, 25 items gives
             // Ceiling(25/12) = 3 pages, filled with 12, 12 and 1 lines.
             numPaginas = Convert.ToInt32(Math.Ceiling(TotalItems/12));
+            pasaPagina = 0;
            
             foreach (string item in items)
             {               
@@ -1333,13 +1334,12 @@ namespace MyActiveX
                 swTicket.WriteLine(objImpresion[i]);
             }
 
-            // This pads a short page with blank lines so the totals and footer land in the same
-            // place. The loop starts at 1, so it writes 12 - nItemsPag - 1 lines; 5 items gives 6
-            // blank lines, not 7.
+            // This pads a short page with 12 - nItemsPag blank lines so the totals and footer land
+            // in the same place; 5 items gives 7 blank lines.
             if (nItemsPag < 12)
             {
                 int NumNewLines = 12 - nItemsPag;
-                for (int r = 1; r < NumNewLines; r++)
+                for (int r = 0; r < NumNewLines; r++)
                 {
                     swTicket.WriteLine("");
                 }
@@ -1415,8 +1415,7 @@ namespace MyActiveX
             int limite = 0;
 
             // Each call counts one printed page. With more than one page pasaPagina rises 1, 2, 3
-            // and so on, and it is never reset in this class, so a second multi-page print on the
-            // same instance keeps counting from where the first one ended.
+            // and so on, from the 0 that each print's item drawing sets.
             if (numPaginas > 1)
                 pasaPagina ++;
             else
@@ -1442,6 +1441,7 @@ namespace MyActiveX
                 else
                 {
                     string EspFalt = "";
+                    line = line.PadRight(maxCharMc);
                     if (numPaginas > 1)
                     {
                         if (pasaPagina < numPaginas)
@@ -1491,6 +1491,7 @@ namespace MyActiveX
 
             double TotalItems = Convert.ToDouble(items.Count);
             numPaginas = Convert.ToInt32(Math.Ceiling(TotalItems / 12));
+            pasaPagina = 0;
 
             foreach (string item in items)
             {
@@ -1596,7 +1597,7 @@ namespace MyActiveX
             if (nItemsPag < 12)
             {
                 int NumNewLines = 12 - nItemsPag;
-                for (int r = 1; r < NumNewLines; r++)
+                for (int r = 0; r < NumNewLines; r++)
                 {
                     swTicket.WriteLine("");
                 }
@@ -1627,8 +1628,7 @@ namespace MyActiveX
                 {
                     // For damage reports, a footer line longer than 133 characters is cut to 95
                     // characters on pages before the last and to 102 on the last page. Lines of
-                    // 133 characters or fewer are cut to 102 and 133 instead; both cuts need the
-                    // line to be at least that long.
+                    // 133 characters or fewer are padded to 133, then cut to 102 and 133 instead.
                     if (numPaginas > 1)
                     {
                         if (pasaPagina < numPaginas)
@@ -1642,6 +1642,7 @@ namespace MyActiveX
                 else
                 {
                     string EspFalt = "";
+                    line = line.PadRight(maxCharMc);
                      if (numPaginas > 1)
                      {
                         // Here the padding is computed from a 102-character prefix on pages before
@@ -1694,6 +1695,7 @@ namespace MyActiveX
 
             double TotalItems = Convert.ToDouble(items.Count);
             numPaginas = Convert.ToInt32(Math.Ceiling(TotalItems / 12));
+            pasaPagina = 0;
 
             foreach (string item in items)
             {
@@ -1802,7 +1804,7 @@ namespace MyActiveX
             if (nItemsPag < 12)
             {
                 int NumNewLines = 12 - nItemsPag;
-                for (int r = 1; r < NumNewLines; r++)
+                for (int r = 0; r < NumNewLines; r++)
                 {
                     swTicket.WriteLine("");
                 }
@@ -1832,7 +1834,6 @@ namespace MyActiveX
                 if (limite > maxCharMc)
                 {
                     // This uses the same 95/102/133 cut widths as the damage-report footer.
-                    // Substring needs every footer line to reach the width it asks for.
                     if (numPaginas > 1)
                     {
                         if (pasaPagina < numPaginas)
@@ -1846,6 +1847,7 @@ namespace MyActiveX
                 else
                 {
                     string EspFalt = "";
+                    line = line.PadRight(maxCharMc);
                     if (numPaginas > 1)
                     {
                         if (pasaPagina < numPaginas)

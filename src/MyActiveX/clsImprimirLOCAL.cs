@@ -506,8 +506,8 @@ namespace MyActiveX
 
             for (int i = 0; i < arrDatosEncab.Length; i++)
             {
-                // The backing fields are cleared per group. The ticket itself is the same object
-                // for every group.
+                // The backing fields and the ticket are made anew per group.
+                ticket = new Ticket();
                 mStr_UserEncabezadoAbonoMc = null;
                 mStr_UserDetalleAbonoMc = null;
                 mStr_UserPieAbonoMc = null;

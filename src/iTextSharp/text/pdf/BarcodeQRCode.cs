@@ -72,16 +72,17 @@ namespace iTextSharp.text.pdf
             {
                 for (int j = 0; (j <= (matriz[i].Length - 1)); j++)
                 {
-                    if ((matriz[j][i] != 0))
+                    if ((matriz[i][j] != 0))
                     {
-                        gPicture.FillRectangle(Brushes.Black, i, j, 1, 1);
+                        gPicture.FillRectangle(Brushes.Black, j, i, 1, 1);
                     }
                     else
                     {
-                        gPicture.FillRectangle(Brushes.White, i, j, 1, 1);
+                        gPicture.FillRectangle(Brushes.White, j, i, 1, 1);
                     }
                 }
             }
+            gPicture.Dispose();
             return bitmapPicture;
         }
 
