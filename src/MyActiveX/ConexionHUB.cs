@@ -47,14 +47,14 @@ namespace MyActiveX
         /// </summary>
         public void connection_StateChanged(StateChange change)
         {
-            if (change.NewState.ToString() == "Connecting")
+            if (change.NewState == ConnectionState.Connecting)
             {
                 CONECTADO = "N";
                 escribirTexto("Estado Conexion: " + change.NewState.ToString() + " -- Id: " + IdServicioWIN, "ESTADO");
             }
             else
             {
-                if (change.NewState.ToString() == "Connected")
+                if (change.NewState == ConnectionState.Connected)
                 {
                     CONECTADO = "S";
                     HubProxy.Invoke("conectarServicioWindows", IdNegocios, IdEmpresas, IpEquipoInternet, IdServicioWIN);
@@ -62,14 +62,14 @@ namespace MyActiveX
                 }
                 else
                 {
-                    if (change.NewState.ToString() == "Reconnecting")
+                    if (change.NewState == ConnectionState.Reconnecting)
                     {
                         CONECTADO = "N";
                         escribirTexto("Estado Conexion: " + change.NewState.ToString() + " -- Id: " + IdServicioWIN, "ESTADO");
                     }
                     else
                     {
-                        if (change.NewState.ToString() == "Disconnected")
+                        if (change.NewState == ConnectionState.Disconnected)
                         {
                             CONECTADO = "N";
                             escribirTexto("Estado Conexion: " + change.NewState.ToString() + " -- Id: " + IdServicioWIN, "ESTADO");
@@ -77,7 +77,7 @@ namespace MyActiveX
                             {
                                 // A start that failed is tried again after a pause on another thread, so an
                                 // unreachable server is not retried in a tight loop nested in this handler.
-                                if (change.OldState.ToString() == "Connecting")
+                                if (change.OldState == ConnectionState.Connecting)
                                     Task.Delay(5000).ContinueWith(t => { if (RECONECTAR == "SI") conectarHubVentas(); });
                                 else
                                     conectarHubVentas();

@@ -154,7 +154,7 @@ namespace MyActiveX
             catch (Exception ex)
             {
                 return
-                    "NO|" + ex.ToString(); ;
+                    "NO|" + ex.ToString();
             }
         }
         
@@ -219,9 +219,9 @@ namespace MyActiveX
                 {
                     //Convert each set of 2 characters to a byte and add to the array.
                     comBuffer[i / 2] = 
-                        (byte) Convert.ToByte(msg.Substring(i,
-                                                            2), 
-                                              16);
+                        Convert.ToByte(msg.Substring(i,
+                                                     2), 
+                                       16);
                 }
 
                 //Return the converted values.
@@ -269,7 +269,7 @@ namespace MyActiveX
                 #endregion
 
                 string srcMsg =
-                    string.Copy(msg);
+                    msg;
                 int iHex =
                     srcMsg.IndexOf("0x");
                 // The search for h starts after the "0x". If no h follows, iEnd is -1 and the
@@ -522,7 +522,7 @@ namespace MyActiveX
                     {
                         object[] obj = (object[])arrSendToVFD[i];
                         string prefix = 
-                            (string)((object[])arrSendToVFD[i])[0];
+                            (string)obj[0];
 
                         if (prefix.Equals("txt") == true)
                         {

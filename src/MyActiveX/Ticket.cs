@@ -101,31 +101,31 @@ namespace MyActiveX
 
 	   public void AddItem(string cantidad,string item,string price)
 	   {
- 	 	   OrderItem oi = new OrderItem(char.Parse("?"));
+ 	 	   OrderItem oi = new OrderItem('?');
 		   items.Add(oi.GenerateItem(cantidad,item,price));
 	   }
 
        public void AddItemSeparado(string num, string item, string fecha, string valor)
        {
-           OrderItem oi = new OrderItem(char.Parse("?"));
+           OrderItem oi = new OrderItem('?');
            itemsSeparado.Add(oi.GenerateItemSeparados(num, item, fecha, valor));
        }
 
        public void AddItem(string cantidad, string item, string price,string vlrUni, string vlrDes, string cod, string iva)
        {
-           OrderItem oi = new OrderItem(char.Parse("?"));
+           OrderItem oi = new OrderItem('?');
            items.Add(oi.GenerateItem(cantidad, item, price, vlrUni, vlrDes, cod, iva));
        }
 
        public void AddItem(string codigo, string descripcion, string recibida, string entregada)
        {
-           OrderItemAverias oi = new OrderItemAverias(char.Parse("?"));
+           OrderItemAverias oi = new OrderItemAverias('?');
            items.Add(oi.GenerateItem(codigo, descripcion, recibida, entregada));
        }
 
 	   public void AddTotal(string name,string price)
 	   {
-  		    OrderTotal ot = new OrderTotal(char.Parse("?"));
+  		    OrderTotal ot = new OrderTotal('?');
 			totales.Add(ot.GenerateTotal(name,price));
 	   }
 
@@ -612,7 +612,7 @@ namespace MyActiveX
             iTextSharp.text.pdf.PdfPCell pdfCell2 = new iTextSharp.text.pdf.PdfPCell(new Phrase("", fuenteImpresionPDF));
             pdfCell2.Border = 0;
             pdfCell2.HorizontalAlignment = 0;
-            pdfCell2.Colspan = Convert.ToInt32(this.cantColumnasPDF);
+            pdfCell2.Colspan = cantColumnasPDF;
             if (tipoTxt == "TEXTO")
             {
                 // A text starting with 30 dashes becomes an empty cell with a 0.75 pt top border,
@@ -656,7 +656,7 @@ namespace MyActiveX
                         pdfCell2 = new PdfPCell(myImage);
                         pdfCell2.Border = 0;
                         pdfCell2.HorizontalAlignment = Element.ALIGN_CENTER;
-                        pdfCell2.Colspan = Convert.ToInt32(cantColumnasPDF);
+                        pdfCell2.Colspan = cantColumnasPDF;
                     }
                 }     
             }
@@ -721,9 +721,9 @@ namespace MyActiveX
             
             Doc.Open();
 
-            iTextSharp.text.pdf.PdfPTable table = new iTextSharp.text.pdf.PdfPTable(Convert.ToInt32(cantColumnasPDF))
+            iTextSharp.text.pdf.PdfPTable table = new iTextSharp.text.pdf.PdfPTable(cantColumnasPDF)
             {
-                WidthPercentage = Convert.ToInt32(porcAnchoPDF),
+                WidthPercentage = porcAnchoPDF,
             };
 
             iTextSharp.text.Font fuenteImpresionPDF = this.fuenteImpresionPDF();
@@ -737,7 +737,7 @@ namespace MyActiveX
             {
                 if (header != "")
                 {
-                    string[] datosHeader = header.Split(char.Parse("¥"));
+                    string[] datosHeader = header.Split('¥');
                     string dato = datosHeader[0].Trim();
                     string columnas = datosHeader[1];
                     int alineacion = alinearTextoPDF(datosHeader[2]);
@@ -866,7 +866,7 @@ namespace MyActiveX
 		   string printLineCant = "";
            string printLineValorTotal = "";
 		   int restCharacters = 0;
-           OrderItem oItem = new OrderItem(char.Parse("?"));
+           OrderItem oItem = new OrderItem('?');
 
            // The column heading is aligned to the widths used below: 24 for the description, 4 for
            // the quantity and 11 for the total, 39 characters in all.
@@ -926,7 +926,7 @@ namespace MyActiveX
             string printLineFecha = "";
             string printLineValor = "";
             int restCharacters = 0;
-            OrderItem oItem = new OrderItem(char.Parse("?"));
+            OrderItem oItem = new OrderItem('?');
 
             // This writes the field line, which still holds the value left by the previous drawing
             // step, often an empty string.
@@ -988,7 +988,7 @@ namespace MyActiveX
 
 	   private void DrawTotales()
 	   {
-		   OrderTotal oT = new OrderTotal(char.Parse("?"));
+		   OrderTotal oT = new OrderTotal('?');
 		   string printLineName = "";
 		   string printLineCant = "";
 
@@ -1194,7 +1194,7 @@ namespace MyActiveX
 
             int restCharacters = 0;
             int nCount = 0;
-            OrderItem oItem = new OrderItem(char.Parse("?"));
+            OrderItem oItem = new OrderItem('?');
 
             double TotalItems = Convert.ToDouble(items.Count);
             // The 133-column layouts print 12 item lines per page. For example, 25 items gives
@@ -1357,7 +1357,7 @@ namespace MyActiveX
 
         private void DrawTotalesMc()
         {
-            OrderTotal oT = new OrderTotal(char.Parse("?"));
+            OrderTotal oT = new OrderTotal('?');
             string printLineName = "";
             string printLineCant = "";
 
@@ -1487,7 +1487,7 @@ namespace MyActiveX
 
             int restCharacters = 0;
             int count = 0;
-            OrderItemAverias oItem = new OrderItemAverias(char.Parse("?"));
+            OrderItemAverias oItem = new OrderItemAverias('?');
 
             double TotalItems = Convert.ToDouble(items.Count);
             numPaginas = Convert.ToInt32(Math.Ceiling(TotalItems / 12));
@@ -1691,7 +1691,7 @@ namespace MyActiveX
 
             int restCharacters = 0;
             int count = 0;
-            OrderItemAbono oItem = new OrderItemAbono(char.Parse("?"));
+            OrderItemAbono oItem = new OrderItemAbono('?');
 
             double TotalItems = Convert.ToDouble(items.Count);
             numPaginas = Convert.ToInt32(Math.Ceiling(TotalItems / 12));
@@ -2050,17 +2050,17 @@ namespace MyActiveX
                 // Input format: the header fields separated by '|', then '¢'-separated parts.
                 // Index 2 is the characters per line and index 3 is the table column count; index
                 // 1 is not read.
-                string[] lineIpos = datos.Split(char.Parse("¢"));
+                string[] lineIpos = datos.Split('¢');
                 string camposIpos = lineIpos[0];
                 int cantCaracteres = Convert.ToInt32(lineIpos[2]);
                 int cantColumnasTabla = Convert.ToInt32(lineIpos[3]);
 
-                string[] camposSplit = camposIpos.Split(Convert.ToChar("|"));
+                string[] camposSplit = camposIpos.Split('|');
                 // The lines are added to headerLines and never cleared, so calling this twice on
                 // the same instance repeats the earlier lines.
                 foreach (string campo in camposSplit)
                 {
-                    AddHeaderLine(campo.ToString());
+                    AddHeaderLine(campo);
                 }
                 string resultado = PrintTicketInformacionTextoPDF(cantCaracteres, cantColumnasTabla);
                 return resultado;

@@ -199,7 +199,7 @@ namespace MyActiveX
                 string[] arrEncabezado = mStr_UserEncabezado.Split('|');
                 foreach (string ln in arrEncabezado)
                 {
-                    ticket.AddHeaderLine(ln.ToString());
+                    ticket.AddHeaderLine(ln);
                 } 
             }
         }
@@ -316,7 +316,7 @@ namespace MyActiveX
                 string[] arrPie = mStr_UserPie.Split('|');
                 foreach (string ln in arrPie)
                 {
-                    ticket.AddFooterLine(ln.ToString());
+                    ticket.AddFooterLine(ln);
                 }
             }
         }
@@ -356,7 +356,7 @@ namespace MyActiveX
                 string[] arrEncabezado = mStr_UserEncabezadoAveriasMc.Split('|');
                 foreach (string ln in arrEncabezado)
                 {
-                    ticket.AddHeaderLine(ln.ToString());
+                    ticket.AddHeaderLine(ln);
                 }
             }
         }
@@ -396,7 +396,7 @@ namespace MyActiveX
                 string[] arrPie = mStr_UserPieAveriasMc.Split('|');
                 foreach (string ln in arrPie)
                 {
-                    ticket.AddFooterLine(ln.ToString());
+                    ticket.AddFooterLine(ln);
                 }
             }
         }
@@ -534,7 +534,7 @@ namespace MyActiveX
                 string[] arrEncabezado = mStr_UserEncabezadoAbonoMc.Split('|');
                 foreach (string ln in arrEncabezado)
                 {
-                    ticket.AddHeaderLine(ln.ToString());
+                    ticket.AddHeaderLine(ln);
                 }
             }
         }
@@ -572,7 +572,7 @@ namespace MyActiveX
                 string[] arrPie = mStr_UserPieAbonoMc.Split('|');
                 foreach (string ln in arrPie)
                 {
-                    ticket.AddFooterLine(ln.ToString());
+                    ticket.AddFooterLine(ln);
                 }
             }
         }
