@@ -245,16 +245,11 @@ namespace MyActiveX
         private string ParseMessage(string strWhich,
                                     string msg)
         {
-            string ret =
-                "NO|CONVIRTIENDO MENSAJE.";
-
             ArrayList arrSource =
                 new ArrayList();
             bool isParseOK =
                 true;
             int msgLength = 
-                0;
-            int targetLength = 
                 0;
             int hexCount = 
                 0;

@@ -49,8 +49,6 @@ namespace MyActiveX
        private int cantColumnasPDF = 16;
        private int porcAnchoPDF = 90;
        private int cantCaracteresPDF = 47;
-       private int anchoQR = 120;
-       private int altoQR = 120;
        private List<string> listaItems = new List<string>();
        private int numPaginas = 0;
        private int pasaPagina = 0;
@@ -798,9 +796,7 @@ namespace MyActiveX
 			   // is dropped, not wrapped onto a new line.
 			   if (header.Length > maxChar)
 			   {
-				   int initPos = 0;
-                   int LargoSupHeader = header.Length;
-				   line = header.Substring(initPos, maxChar);
+				   line = header.Substring(0, maxChar);
 				   swTicket.WriteLine(line);
 				   count++;
 			   }
@@ -842,9 +838,7 @@ namespace MyActiveX
 		   {		
 			   if (subHeader.Length > maxChar)
 			   {
-				   int initPos = 0;
-                   int NumCarOtroLinea = subHeader.Length;
-				   line = subHeader.Substring(initPos, maxChar);
+				   line = subHeader.Substring(0, maxChar);
 				   swTicket.WriteLine(line);
 				   count++;
 			   }
@@ -1083,9 +1077,7 @@ namespace MyActiveX
             {
                 if (header.Length > maxChar)
                 {
-                    int initPos = 0;
-                    int LargoSupHeader = header.Length;
-                    line = header.Substring(initPos, maxChar);
+                    line = header.Substring(0, maxChar);
                     swTicket.WriteLine(line);
                     count++;
                 }
@@ -1164,10 +1156,8 @@ namespace MyActiveX
 
                 if (subHeader.Length > maxCharMc)
                 {
-                    int initPos = 0;
-                    int NumCarOtroLinea = subHeader.Length;
                     // A long subheader is cut to maxChar, the 39-column width, not to maxCharMc.
-                    line = subHeader.Substring(initPos, maxChar);
+                    line = subHeader.Substring(0, maxChar);
                     swTicket.WriteLine(line);
                     count++;
                 }
@@ -1424,7 +1414,6 @@ namespace MyActiveX
             foreach (string footer in this.footerLines)
             {
                 line = footer;
-                string[] valores = Convert.ToString(footer).ToString().Split(char.Parse("*"));
                 limite = footer.Length;
                 if (limite > maxCharMc)
                 {
@@ -1622,7 +1611,6 @@ namespace MyActiveX
             foreach (string footer in this.footerLines)
             {
                 line = footer;
-                string[] valores = Convert.ToString(footer).ToString().Split(char.Parse("*"));
                 limite = footer.Length;
                 if (limite > maxCharMc)
                 {
@@ -1829,7 +1817,6 @@ namespace MyActiveX
             foreach (string footer in this.footerLines)
             {
                 line = footer;
-                string[] valores = Convert.ToString(footer).ToString().Split(char.Parse("*"));
                 limite = footer.Length;
                 if (limite > maxCharMc)
                 {
