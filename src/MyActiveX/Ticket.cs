@@ -139,7 +139,7 @@ namespace MyActiveX
         private string AlignRightText(int lenght,int lonMax)
 	    {
             string aux = "";
-            for (int i2 = 0, loopTo = lonMax - lenght - 1; i2 <= loopTo; i2++)
+            for (int i = 0; i < lonMax - lenght; i++)
                 aux += " ";
             return aux;
 	    }
@@ -156,7 +156,7 @@ namespace MyActiveX
        private string DottedLineMc()
        {
            string aux = "";
-           for (int i2 = 0, loopTo = maxCharMc - 1; i2 <= loopTo; i2++)
+           for (int i = 0; i < maxCharMc; i++)
                aux += "-";
 
            return aux;
@@ -807,8 +807,7 @@ namespace MyActiveX
                    // 39 gets 10 leading spaces.
                    if (count < 5)
 				   {
-                       decimal numEsp = ((decimal)(maxChar - header.Length));
-                       int EspEnt = (Convert.ToInt32(Math.Round(numEsp)) / 2);
+                       int EspEnt = (maxChar - header.Length) / 2;
                        string Esp = "";
                        for (int i = 0; i < EspEnt; i++)
                        {
@@ -1032,8 +1031,7 @@ namespace MyActiveX
 		   {
                 // Centres each footer line, then pads it on the right to maxChar. A 9-character
                 // line with maxChar 39 gets 15 spaces before it and 15 after.
-                decimal numEsp = ((decimal)(maxChar - footer.Length));
-                int EspEnt = (Convert.ToInt32(Math.Round(numEsp)) / 2);
+                int EspEnt = (maxChar - footer.Length) / 2;
                 string Esp = "";
                 for (int i = 0; i < EspEnt; i++)
                 {
@@ -1087,8 +1085,7 @@ namespace MyActiveX
                     // DrawHeader.
                     if (count < 4)
                     {
-                        decimal numEsp = ((decimal)(maxChar - header.Length));
-                        int EspEnt = (Convert.ToInt32(Math.Round(numEsp)) / 2);
+                        int EspEnt = (maxChar - header.Length) / 2;
                         string Esp = "";
                         for (int i = 0; i < EspEnt; i++)
                         {

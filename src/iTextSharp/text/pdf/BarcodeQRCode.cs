@@ -68,11 +68,11 @@ namespace iTextSharp.text.pdf
             Bitmap bitmapPicture = new Bitmap(bm.GetWidth(), bm.GetHeight());
             Graphics gPicture = Graphics.FromImage(bitmapPicture);
             gPicture.Clear(Color.White);
-            for (int i = 0; (i <= (matriz.Length - 1)); i++)
+            for (int i = 0; i < matriz.Length; i++)
             {
-                for (int j = 0; (j <= (matriz[i].Length - 1)); j++)
+                for (int j = 0; j < matriz[i].Length; j++)
                 {
-                    if ((matriz[i][j] != 0))
+                    if (matriz[i][j] != 0)
                     {
                         gPicture.FillRectangle(Brushes.Black, j, i, 1, 1);
                     }
