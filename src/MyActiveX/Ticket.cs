@@ -1419,10 +1419,10 @@ namespace MyActiveX
                         if (pasaPagina < numPaginas)
                             printLine = line.Substring(0, 95);
                         else
-                            printLine = line.Substring(0, 133);
+                            printLine = line.Substring(0, maxCharMc);
                     }
                     else
-                        printLine = line.Substring(0, 133);
+                        printLine = line.Substring(0, maxCharMc);
                 }
                 else
                 {
@@ -1433,10 +1433,10 @@ namespace MyActiveX
                         if (pasaPagina < numPaginas)
                             limite = maxCharMc - (line.Substring(0, 95)).Length;
                         else
-                            limite = maxCharMc - (line.Substring(0, 133)).Length;
+                            limite = maxCharMc - (line.Substring(0, maxCharMc)).Length;
                     }
                     else
-                        limite = maxCharMc - (line.Substring(0, 133)).Length;
+                        limite = maxCharMc - (line.Substring(0, maxCharMc)).Length;
                     for (int i = 0; i < limite; i++)
                         EspFalt += " ";
                     if (numPaginas > 1)
@@ -1444,10 +1444,10 @@ namespace MyActiveX
                         if (pasaPagina < numPaginas)
                             printLine = line.Substring(0,95) + EspFalt;
                         else
-                            printLine = line.Substring(0,133) + EspFalt;
+                            printLine = line.Substring(0, maxCharMc) + EspFalt;
                     }
                     else
-                        printLine = line.Substring(0,133) + EspFalt;
+                        printLine = line.Substring(0, maxCharMc) + EspFalt;
                 }
 
                 line = printLine;
@@ -1622,7 +1622,7 @@ namespace MyActiveX
                             printLine = line.Substring(0, 102);
                     }
                     else
-                        printLine = line.Substring(0, 133);
+                        printLine = line.Substring(0, maxCharMc);
                 }
                 else
                 {
@@ -1635,10 +1635,10 @@ namespace MyActiveX
                         if (pasaPagina < numPaginas)
                             limite = maxCharMc - (line.Substring(0, 102)).Length;
                         else
-                            limite = maxCharMc - (line.Substring(0, 133)).Length;
+                            limite = maxCharMc - (line.Substring(0, maxCharMc)).Length;
                      }
                      else
-                         limite = maxCharMc - (line.Substring(0, 133)).Length;
+                         limite = maxCharMc - (line.Substring(0, maxCharMc)).Length;
                      for (int i = 0; i < limite; i++)
                          EspFalt += " ";
                     if (numPaginas > 1)
@@ -1646,10 +1646,10 @@ namespace MyActiveX
                         if (pasaPagina < numPaginas)
                             printLine = line.Substring(0, 102) + EspFalt;
                         else
-                            printLine = line.Substring(0, 133) + EspFalt;
+                            printLine = line.Substring(0, maxCharMc) + EspFalt;
                      }
                      else
-                         printLine = line.Substring(0, 133) + EspFalt;
+                         printLine = line.Substring(0, maxCharMc) + EspFalt;
                 }
 
                 line = printLine;
@@ -1826,7 +1826,7 @@ namespace MyActiveX
                             printLine = line.Substring(0, 102);
                     }
                     else
-                        printLine = line.Substring(0, 133);
+                        printLine = line.Substring(0, maxCharMc);
                 }
                 else
                 {
@@ -1837,10 +1837,10 @@ namespace MyActiveX
                         if (pasaPagina < numPaginas)
                             limite = maxCharMc - (line.Substring(0, 102)).Length;
                         else
-                            limite = maxCharMc - (line.Substring(0, 133)).Length;
+                            limite = maxCharMc - (line.Substring(0, maxCharMc)).Length;
                     }
                     else
-                        limite = maxCharMc - (line.Substring(0, 133)).Length;
+                        limite = maxCharMc - (line.Substring(0, maxCharMc)).Length;
                      for (int i = 0; i < limite; i++)
                         EspFalt += " ";
                     if (numPaginas > 1)
@@ -1848,10 +1848,10 @@ namespace MyActiveX
                         if (pasaPagina < numPaginas)
                             printLine = line.Substring(0, 102) + EspFalt;
                         else
-                            printLine = line.Substring(0, 133) + EspFalt;
+                            printLine = line.Substring(0, maxCharMc) + EspFalt;
                      }
                     else
-                        printLine = line.Substring(0, 133) + EspFalt;
+                        printLine = line.Substring(0, maxCharMc) + EspFalt;
                 }
 
                 line = printLine;
