@@ -64,9 +64,9 @@ namespace MyActiveX
 
 
          //Retorna el Iva del Item
-        public string GetItemIva(string orderIva)
+        public string GetItemIva(string orderItem)
         {
-            string[] itemTemp = orderIva.Split(delimitador);
+            string[] itemTemp = orderItem.Split(delimitador);
             return itemTemp[6];
         }
 

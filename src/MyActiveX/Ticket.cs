@@ -133,13 +133,13 @@ namespace MyActiveX
 	   }
 
         /// <summary>
-        /// Returns lonMax - lenght spaces, so appending text of length lenght fills exactly lonMax
+        /// Returns lonMax - length spaces, so appending a text of that length fills exactly lonMax
         /// columns. When the text is already lonMax long or longer, the result is an empty string.
         /// </summary>
-        private string AlignRightText(int lenght,int lonMax)
+        private string AlignRightText(int length,int lonMax)
 	    {
             string aux = "";
-            for (int i = 0; i < lonMax - lenght; i++)
+            for (int i = 0; i < lonMax - length; i++)
                 aux += " ";
             return aux;
 	    }
@@ -607,28 +607,28 @@ namespace MyActiveX
         public PdfPCell obtenerDatosCelda(string datoTxt, string columnasTxt, int alineaTxt, string tipoTxt)
         {
             Font fuenteImpresionPDF = this.fuenteImpresionPDF();
-            iTextSharp.text.pdf.PdfPCell pdfCell2 = new iTextSharp.text.pdf.PdfPCell(new Phrase("", fuenteImpresionPDF));
-            pdfCell2.Border = 0;
-            pdfCell2.HorizontalAlignment = 0;
-            pdfCell2.Colspan = cantColumnasPDF;
+            iTextSharp.text.pdf.PdfPCell pdfCell = new iTextSharp.text.pdf.PdfPCell(new Phrase("", fuenteImpresionPDF));
+            pdfCell.Border = 0;
+            pdfCell.HorizontalAlignment = 0;
+            pdfCell.Colspan = cantColumnasPDF;
             if (tipoTxt == "TEXTO")
             {
                 // A text starting with 30 dashes becomes an empty cell with a 0.75 pt top border,
                 // which draws a rule instead of printing the dashes.
                 if (datoTxt.StartsWith("------------------------------"))
                 {
-                    pdfCell2 = new iTextSharp.text.pdf.PdfPCell(new Phrase("", fuenteImpresionPDF));
-                    pdfCell2.Border = 0;
-                    pdfCell2.BorderWidthTop = 0.75f;
-                    pdfCell2.HorizontalAlignment = alineaTxt;
-                    pdfCell2.Colspan = Convert.ToInt32(columnasTxt);
+                    pdfCell = new iTextSharp.text.pdf.PdfPCell(new Phrase("", fuenteImpresionPDF));
+                    pdfCell.Border = 0;
+                    pdfCell.BorderWidthTop = 0.75f;
+                    pdfCell.HorizontalAlignment = alineaTxt;
+                    pdfCell.Colspan = Convert.ToInt32(columnasTxt);
                 }
                 else
                 {
-                    pdfCell2 = new iTextSharp.text.pdf.PdfPCell(new Phrase(datoTxt, fuenteImpresionPDF));
-                    pdfCell2.Border = 0;
-                    pdfCell2.HorizontalAlignment = alineaTxt;
-                    pdfCell2.Colspan = Convert.ToInt32(columnasTxt);                    
+                    pdfCell = new iTextSharp.text.pdf.PdfPCell(new Phrase(datoTxt, fuenteImpresionPDF));
+                    pdfCell.Border = 0;
+                    pdfCell.HorizontalAlignment = alineaTxt;
+                    pdfCell.Colspan = Convert.ToInt32(columnasTxt);                    
                 }
             }
             else
@@ -651,15 +651,15 @@ namespace MyActiveX
                         // wide. For example, a 300 px image is scaled to 50%.
                         porcentaje = 150 / myImage.Width;
                         myImage.ScalePercent((porcentaje * 100));
-                        pdfCell2 = new PdfPCell(myImage);
-                        pdfCell2.Border = 0;
-                        pdfCell2.HorizontalAlignment = Element.ALIGN_CENTER;
-                        pdfCell2.Colspan = cantColumnasPDF;
+                        pdfCell = new PdfPCell(myImage);
+                        pdfCell.Border = 0;
+                        pdfCell.HorizontalAlignment = Element.ALIGN_CENTER;
+                        pdfCell.Colspan = cantColumnasPDF;
                     }
                 }     
             }
 
-            return pdfCell2;
+            return pdfCell;
         }
 
         public static byte[] Convertir_Imagen_Bytes(System.Drawing.Image img)
@@ -726,7 +726,7 @@ namespace MyActiveX
 
             iTextSharp.text.Font fuenteImpresionPDF = this.fuenteImpresionPDF();
 
-            iTextSharp.text.pdf.PdfPCell pdfCell2 = new iTextSharp.text.pdf.PdfPCell(new Phrase("", fuenteImpresionPDF));
+            iTextSharp.text.pdf.PdfPCell pdfCell = new iTextSharp.text.pdf.PdfPCell(new Phrase("", fuenteImpresionPDF));
 
             // Each header is "text¥columns¥alignment¥type", split on '¥'. A non-empty line with
             // fewer than four parts throws an IndexOutOfRange exception. An empty line becomes a
@@ -742,14 +742,14 @@ namespace MyActiveX
                     string tipo = datosHeader[3];
                                         
                     line = dato;
-                    pdfCell2 = obtenerDatosCelda(line, columnas, alineacion, tipo);
-                    table.AddCell(pdfCell2);
+                    pdfCell = obtenerDatosCelda(line, columnas, alineacion, tipo);
+                    table.AddCell(pdfCell);
                     
                 }
                 else
                 {
-                    pdfCell2 = obtenerDatosCelda(header, Convert.ToString(cantColumnasPDF), alinearTextoPDF("CENTRO"), "TEXTO");
-                    table.AddCell(pdfCell2);
+                    pdfCell = obtenerDatosCelda(header, Convert.ToString(cantColumnasPDF), alinearTextoPDF("CENTRO"), "TEXTO");
+                    table.AddCell(pdfCell);
                 }
 
                 count++;
@@ -813,13 +813,13 @@ namespace MyActiveX
                        {
                            Esp += " ";
                        }
-                       string Header_nro = Esp + header;
-                       if (Header_nro.Length > maxChar)
+                       string lineaCentrada = Esp + header;
+                       if (lineaCentrada.Length > maxChar)
                        {
-                           Header_nro = Header_nro.Substring(0, maxChar);
+                           lineaCentrada = lineaCentrada.Substring(0, maxChar);
                        }
 
-					   line = Header_nro;
+					   line = lineaCentrada;
 				   }
 				   else
                    {
@@ -942,12 +942,12 @@ namespace MyActiveX
                 }
                 else
                 {
-                    string EspacioName = "";
+                    string EspacioNum = "";
                     restCharacters = 5 - line.Length;
                     for (int i = 0; i < restCharacters; i++)
-                        EspacioName += " ";
+                        EspacioNum += " ";
 
-                    printLineNum = line + EspacioName;
+                    printLineNum = line + EspacioNum;
                 }
 
                 printLine = "ABONO SEPARA";
@@ -959,11 +959,11 @@ namespace MyActiveX
                 }
                 else
                 {
-                    string EspacioCant = "";
+                    string EspacioFecha = "";
                     restCharacters = 10 - line.Length;
                     for (int i = 0; i < restCharacters; i++)
-                        EspacioCant += " ";
-                    printLineFecha = EspacioCant + line;
+                        EspacioFecha += " ";
+                    printLineFecha = EspacioFecha + line;
                 }
                 line = oItem.GetItemVlrUni(item);
                 var espAlineado = AlignRightText(line.Length, 11);
@@ -1037,13 +1037,13 @@ namespace MyActiveX
                 {
                     Esp += " ";
                 }
-                string Header_nro = Esp + footer;
-                if (Header_nro.Length > maxChar)
+                string lineaCentrada = Esp + footer;
+                if (lineaCentrada.Length > maxChar)
                 {
-                    Header_nro = Header_nro.Substring(0, maxChar);
+                    lineaCentrada = lineaCentrada.Substring(0, maxChar);
                 }
 
-				line = Header_nro;
+				line = lineaCentrada;
  			    limite = footer.Length;
 				if(limite > maxChar)
 				{
@@ -1091,13 +1091,13 @@ namespace MyActiveX
                         {
                             Esp += " ";
                         }
-                        string Header_nro = Esp + header;
-                        if (Header_nro.Length > maxChar)
+                        string lineaCentrada = Esp + header;
+                        if (lineaCentrada.Length > maxChar)
                         {
-                            Header_nro = Header_nro.Substring(0, maxChar);
+                            lineaCentrada = lineaCentrada.Substring(0, maxChar);
                         }
 
-                        line = Header_nro;
+                        line = lineaCentrada;
                     }
                     else
                     {
@@ -1199,11 +1199,11 @@ namespace MyActiveX
                 }
                 else
                 {
-                    string EspacioCant = "";
+                    string EspacioCodigo = "";
                     restCharacters = 12 - line.Length;
                     for (int i = 0; i < restCharacters; i++)
-                        EspacioCant += " ";
-                    printLineCodigo = line + EspacioCant;
+                        EspacioCodigo += " ";
+                    printLineCodigo = line + EspacioCodigo;
                 }
 
                 line = oItem.GetItemName(item);
@@ -1228,11 +1228,11 @@ namespace MyActiveX
                 }
                 else
                 {
-                    string EspacioCant = "";
+                    string EspacioIva = "";
                     restCharacters = 6 - line.Length;
                     for (int i = 0; i < restCharacters; i++)
-                        EspacioCant += " ";
-                    printLineIva = line + EspacioCant;
+                        EspacioIva += " ";
+                    printLineIva = line + EspacioIva;
                 }
 
                 // This overwrites the padded value built just above. The IVA column ends up
@@ -1260,8 +1260,8 @@ namespace MyActiveX
                 }
 
                 // This replaces the left-aligned quantity with a version right-aligned to 11
-                // characters. The quantity string is also used at 1157 to fill
-                // printLineValortotal, but that value is overwritten at 1178 by the price.
+                // characters. The quantity string also filled printLineValortotal above, but that
+                // value is overwritten below by the price.
                 espAlineadoTotal = AlignRightText(line.Length, 11);
                 printLineCant = espAlineadoTotal + line + " ";
 
@@ -1489,11 +1489,11 @@ namespace MyActiveX
                 }
                 else
                 {
-                    string EspacioCant = "";
+                    string EspacioCodigo = "";
                     restCharacters = 12 - line.Length;
                     for (int i = 0; i < restCharacters; i++)
-                        EspacioCant += " ";
-                    printLineCodigo = line + EspacioCant;
+                        EspacioCodigo += " ";
+                    printLineCodigo = line + EspacioCodigo;
                 }
 
                 line = oItem.GetItemDescripcion(item);
@@ -1692,11 +1692,11 @@ namespace MyActiveX
                 }
                 else
                 {
-                    string EspacioVALOR = "";
+                    string EspacioFactura = "";
                     restCharacters = 12 - line.Length;
                     for (int i = 0; i < restCharacters; i++)
-                        EspacioVALOR += " ";
-                    printLineFactura = line + EspacioVALOR;
+                        EspacioFactura += " ";
+                    printLineFactura = line + EspacioFactura;
                 }
 
                 line = oItem.GetItemDescripcion(item);
@@ -1706,12 +1706,12 @@ namespace MyActiveX
                 }
                 else
                 {
-                    string EspacioFECHA = "";
+                    string EspacioDescripcion = "";
                     restCharacters = (maxCharDescriptionAbonoMc + 1) - line.Length;
                     for (int i = 0; i < restCharacters; i++)
-                        EspacioFECHA += " ";
+                        EspacioDescripcion += " ";
 
-                    printLineDescripcion = line + EspacioFECHA;
+                    printLineDescripcion = line + EspacioDescripcion;
                 }
 
                 line = oItem.GetItemMovimiento(item);
@@ -1721,11 +1721,11 @@ namespace MyActiveX
                 }
                 else
                 {
-                    string EspacioVALOR = "";
+                    string EspacioMovimiento = "";
                     restCharacters = 12 - line.Length;
                     for (int i = 0; i < restCharacters; i++)
-                        EspacioVALOR += " ";
-                    printLineMovimiento = line + EspacioVALOR;
+                        EspacioMovimiento += " ";
+                    printLineMovimiento = line + EspacioMovimiento;
                 }
 
                 // This right-aligns the movement value in 11 characters plus a space, replacing
@@ -1740,11 +1740,11 @@ namespace MyActiveX
                 }
                 else
                 {
-                    string EspacioNUMERO = "";
+                    string EspacioValor = "";
                     restCharacters = 12 - line.Length;
                     for (int i = 0; i < restCharacters; i++)
-                        EspacioNUMERO += " ";
-                    printLineValor = line + EspacioNUMERO;
+                        EspacioValor += " ";
+                    printLineValor = line + EspacioValor;
                 }
 
                 // This right-aligns the amount in 11 characters plus a space.
