@@ -84,9 +84,9 @@ namespace MyActiveX
 
 
         /// <summary>
-        /// The input is header¢printer¢consecutive¢sale id, and all four fields are parsed even
-        /// when unused. Only printer 1 and printer 4 print anything, yet every value returns the
-        /// same OK text.
+        /// The input is header¢printer¢characters per line¢table columns, and all four fields are
+        /// parsed even though only printer 4 uses the last two. Only printer 1 and printer 4 print
+        /// anything, yet every value returns the same OK text.
         /// </summary>
         public string fnImprimirInformacion(string datos)
         {
@@ -95,8 +95,8 @@ namespace MyActiveX
             string datosEncab = arrDatos[0];
             int imp = Convert.ToInt32(arrDatos[1]);
 
-            int Id_Consecutivos = Convert.ToInt32(arrDatos[2]);
-            int Id_Ventas = Convert.ToInt32(arrDatos[3]);
+            int cantCaracteres = Convert.ToInt32(arrDatos[2]);
+            int cantColumnasTabla = Convert.ToInt32(arrDatos[3]);
 
             if (imp == 1)
             {
@@ -108,7 +108,7 @@ namespace MyActiveX
                 if (imp == 4)
                 {
                     UserEncabezado = datosEncab;
-                    ticket.PrintTicketInformacionPDF(imp, Id_Consecutivos, Id_Ventas);
+                    ticket.PrintTicketInformacionPDF(imp, cantCaracteres, cantColumnasTabla);
                 }
             }
 
@@ -495,13 +495,13 @@ namespace MyActiveX
             ticket = new Ticket();
             string[] arrDatos = datos.Split('¢');
             string datosEncab = arrDatos[0];
-            string datosDetalleAveriasMc = arrDatos[1];
+            string datosDetalleAbonoMc = arrDatos[1];
             string datosTotal = arrDatos[2];
             string datosPie = arrDatos[3];
             int imp = Convert.ToInt32(arrDatos[4]);
 
             string[] arrDatosEncab = datosEncab.Split('¥');
-            string[] arrDatosDet = datosDetalleAveriasMc.Split('¥');
+            string[] arrDatosDet = datosDetalleAbonoMc.Split('¥');
             string[] arrDatosPie = datosPie.Split('¥');
 
             for (int i = 0; i < arrDatosEncab.Length; i++)
@@ -595,13 +595,13 @@ namespace MyActiveX
                     string Descripcion1 = arrdetalle[0];
                     string Descripcion2 = arrdetalle[1];
                     string Codbarras = arrdetalle[2];
-                    string Impresoras = arrdetalle[3];
+                    string Impresora = arrdetalle[3];
                     string tipo = "PeqCodBarras.label";
                     
                     if(arrdetalle.Length >= 5)
                         tipo = arrdetalle[4] + ".label"; //PeqCodBarras | GranCodBarras
 
-                    result = imprimir.imprimirCodigoBarras(Descripcion1, Descripcion2, Codbarras, Impresoras, tipo);
+                    result = imprimir.imprimirCodigoBarras(Descripcion1, Descripcion2, Codbarras, Impresora, tipo);
                 }
 
                 return "Imprime Codigos|" + result;
