@@ -625,15 +625,15 @@ namespace MyActiveX
         /// </summary>
         public string mensajeDisplayVFD(string datosVFD)
         {
-            string[] DatosRecividosVFD = datosVFD.Split('¥');
+            string[] DatosRecibidosVFD = datosVFD.Split('¥');
             
-            if (DatosRecividosVFD.Length >= 3)
+            if (DatosRecibidosVFD.Length >= 3)
             {
-                string Accion = DatosRecividosVFD[1];
-                string MensajeVFD = DatosRecividosVFD[2];
+                string Accion = DatosRecibidosVFD[1];
+                string MensajeVFD = DatosRecibidosVFD[2];
 
                 string[] arrDblSplit = 
-                    DatosRecividosVFD[0].Split('|');
+                    DatosRecibidosVFD[0].Split('|');
                 string puerto = "";
                 string veloc = "";
 

@@ -12,17 +12,17 @@ namespace MyActiveX
         /// <summary>
         /// Each '¥' group becomes one printed label, and each '¢' entry inside a group becomes one
         /// column on it. Only entries 0 to 2 are drawn, so a fourth entry is ignored. Every entry
-        /// needs at least three '|' fields, because arrdet2[2] is read unconditionally.
+        /// needs at least three '|' fields, because campos[2] is read unconditionally.
         /// </summary>
         public string imprimirCodigosTSCTipoGrande(string objDatos)
         {
             try
             {
                 //Descripcion_|Descripcion2_|Codigo¢Descripcion_|Descripcion2_|Codigo¥Descripcion_|Descripcion2_|Codigo
-                string[] arr1 = objDatos.Split('¥');
+                string[] etiquetas = objDatos.Split('¥');
                 // The port is opened, set up and closed once per label. Each group therefore
                 // prints and is released before the next one starts.
-                for (int i = 0; i < arr1.Length; i++)
+                for (int i = 0; i < etiquetas.Length; i++)
                 {
                     // Open port
                     if (versionSO64)
@@ -43,11 +43,11 @@ namespace MyActiveX
 
                     // Fewer than three entries leave the unused columns blank. An empty group
                     // still passes through the setup and printing steps.
-                    string[] arrdet1 = arr1[i].Split('¢');
-                    for (int m = 0; m < arrdet1.Length; m++)
+                    string[] columnas = etiquetas[i].Split('¢');
+                    for (int m = 0; m < columnas.Length; m++)
                     {
                         //---Descripcion1|Descripcion2|Codigo
-                        string[] arrdet2 = arrdet1[m].Split('|');
+                        string[] campos = columnas[m].Split('|');
                         
                         if (m == 0)
                         {
@@ -56,15 +56,15 @@ namespace MyActiveX
                                 // The barcode sits 60 to the right of its two text lines. The
                                 // description lines are printed at y 0 and y 110, below and above
                                 // the y 30 barcode row.
-                                TSCLIB_DLL_64Bits.barcode("100", "30", "128", "50", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_64Bits.printerfont("40", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_64Bits.printerfont("40", "110", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_64Bits.barcode("100", "30", "128", "50", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_64Bits.printerfont("40", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_64Bits.printerfont("40", "110", "3", "0", "1", "1", campos[0]);
                             }
                             else
                             {
-                                TSCLIB_DLL_32Bits.barcode("100", "30", "128", "50", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_32Bits.printerfont("40", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_32Bits.printerfont("40", "110", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_32Bits.barcode("100", "30", "128", "50", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_32Bits.printerfont("40", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_32Bits.printerfont("40", "110", "3", "0", "1", "1", campos[0]);
                             }
                         }
 
@@ -74,15 +74,15 @@ namespace MyActiveX
                             {
                                 // The second column repeats the first column's layout shifted 280
                                 // to the right: 100 to 380 and 40 to 320.
-                                TSCLIB_DLL_64Bits.barcode("380", "30", "128", "50", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_64Bits.printerfont("320", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_64Bits.printerfont("320", "110", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_64Bits.barcode("380", "30", "128", "50", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_64Bits.printerfont("320", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_64Bits.printerfont("320", "110", "3", "0", "1", "1", campos[0]);
                             }
                             else
                             {
-                                TSCLIB_DLL_32Bits.barcode("380", "30", "128", "50", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_32Bits.printerfont("320", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_32Bits.printerfont("320", "110", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_32Bits.barcode("380", "30", "128", "50", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_32Bits.printerfont("320", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_32Bits.printerfont("320", "110", "3", "0", "1", "1", campos[0]);
                             }
                         }
 
@@ -92,15 +92,15 @@ namespace MyActiveX
                             {
                                 // The third column is shifted another 280: 380 to 660 and 320 to
                                 // 600.
-                                TSCLIB_DLL_64Bits.barcode("660", "30", "128", "50", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_64Bits.printerfont("600", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_64Bits.printerfont("600", "110", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_64Bits.barcode("660", "30", "128", "50", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_64Bits.printerfont("600", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_64Bits.printerfont("600", "110", "3", "0", "1", "1", campos[0]);
                             }
                             else
                             {
-                                TSCLIB_DLL_32Bits.barcode("660", "30", "128", "50", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_32Bits.printerfont("600", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_32Bits.printerfont("600", "110", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_32Bits.barcode("660", "30", "128", "50", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_32Bits.printerfont("600", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_32Bits.printerfont("600", "110", "3", "0", "1", "1", campos[0]);
                             }
                         }
                     }
@@ -141,8 +141,8 @@ namespace MyActiveX
             try
             {
                 //Descripcion_|Descripcion2_|Codigo¢Descripcion_|Descripcion2_|Codigo¥Descripcion_|Descripcion2_|Codigo
-                string[] arr1 = objDatos.Split('¥');
-                for (int i = 0; i < arr1.Length; i++)
+                string[] etiquetas = objDatos.Split('¥');
+                for (int i = 0; i < etiquetas.Length; i++)
                 {
                     // Open port
                     if (versionSO64)
@@ -158,11 +158,11 @@ namespace MyActiveX
                         TSCLIB_DLL_32Bits.clearbuffer();
                     }                
 
-                    string[] arrdet1 = arr1[i].Split('¢');
-                    for (int m = 0; m < arrdet1.Length; m++)
+                    string[] columnas = etiquetas[i].Split('¢');
+                    for (int m = 0; m < columnas.Length; m++)
                     {   
                         //---Descripcion1|Descripcion2|Codigo
-                        string[] arrdet2 = arrdet1[m].Split('|');            
+                        string[] campos = columnas[m].Split('|');            
 
                         if (m == 0)
                         {
@@ -170,15 +170,15 @@ namespace MyActiveX
                             {
                                 // In this format the barcode height is "25" instead of "50", and
                                 // the second text line moves up to y 70.
-                                TSCLIB_DLL_64Bits.barcode("100", "25", "128", "25", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_64Bits.printerfont("40", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_64Bits.printerfont("40", "70", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_64Bits.barcode("100", "25", "128", "25", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_64Bits.printerfont("40", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_64Bits.printerfont("40", "70", "3", "0", "1", "1", campos[0]);
                             }
                             else
                             {
-                                TSCLIB_DLL_32Bits.barcode("100", "25", "128", "25", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_32Bits.printerfont("40", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_32Bits.printerfont("40", "70", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_32Bits.barcode("100", "25", "128", "25", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_32Bits.printerfont("40", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_32Bits.printerfont("40", "70", "3", "0", "1", "1", campos[0]);
                             }
                         }
 
@@ -188,15 +188,15 @@ namespace MyActiveX
                             {
                                 // The second column's offset is 275 from the first (100 to 375),
                                 // but the text stays 60 left of the barcode.
-                                TSCLIB_DLL_64Bits.barcode("375", "25", "128", "25", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_64Bits.printerfont("315", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_64Bits.printerfont("315", "70", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_64Bits.barcode("375", "25", "128", "25", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_64Bits.printerfont("315", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_64Bits.printerfont("315", "70", "3", "0", "1", "1", campos[0]);
                             }
                             else
                             {
-                                TSCLIB_DLL_32Bits.barcode("375", "25", "128", "25", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_32Bits.printerfont("315", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_32Bits.printerfont("315", "70", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_32Bits.barcode("375", "25", "128", "25", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_32Bits.printerfont("315", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_32Bits.printerfont("315", "70", "3", "0", "1", "1", campos[0]);
                             }
                         }
 
@@ -205,15 +205,15 @@ namespace MyActiveX
                             if (versionSO64)
                             {
                                 // The third column's offset is 280 from the second (375 to 655).
-                                TSCLIB_DLL_64Bits.barcode("655", "25", "128", "25", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_64Bits.printerfont("595", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_64Bits.printerfont("595", "70", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_64Bits.barcode("655", "25", "128", "25", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_64Bits.printerfont("595", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_64Bits.printerfont("595", "70", "3", "0", "1", "1", campos[0]);
                             }
                             else
                             {
-                                TSCLIB_DLL_32Bits.barcode("655", "25", "128", "25", "2", "0", "1", "1", arrdet2[2]);
-                                TSCLIB_DLL_32Bits.printerfont("595", "0", "3", "0", "1", "1", arrdet2[1]);
-                                TSCLIB_DLL_32Bits.printerfont("595", "70", "3", "0", "1", "1", arrdet2[0]);
+                                TSCLIB_DLL_32Bits.barcode("655", "25", "128", "25", "2", "0", "1", "1", campos[2]);
+                                TSCLIB_DLL_32Bits.printerfont("595", "0", "3", "0", "1", "1", campos[1]);
+                                TSCLIB_DLL_32Bits.printerfont("595", "70", "3", "0", "1", "1", campos[0]);
                             }
                         }
                     }
