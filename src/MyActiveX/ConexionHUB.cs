@@ -155,14 +155,7 @@ namespace MyActiveX
         /// </summary>
         public void escribirTexto(string dato, string tipo)
         {
-            try
-            {
-                EventLog.WriteEntry("JalnotecVentasServicio", dato);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            EventLog.WriteEntry("JalnotecVentasServicio", dato);
         }
 
         #endregion
@@ -171,51 +164,44 @@ namespace MyActiveX
 
         public void IniciaConexion()
         {
-            try
+            // Both branches test the same state for either inicioAPP value. In effect, this
+            // connects when not connected and the configuration changed.
+            if((inicioAPP == 0 && CONECTADO == "N" && cambioConfig == "S") || 
+                (inicioAPP == 1 && CONECTADO == "N" && cambioConfig == "S"))
             {
-                // Both branches test the same state for either inicioAPP value. In effect, this
-                // connects when not connected and the configuration changed.
-                if((inicioAPP == 0 && CONECTADO == "N" && cambioConfig == "S") || 
-                    (inicioAPP == 1 && CONECTADO == "N" && cambioConfig == "S"))
+                inicioAPP = 1;
+                conectarHubVentas();
+            }
+            else
+            {
+                if (cambioConfig == "S" && CONECTADO == "S")
                 {
-                    inicioAPP = 1;
-                    conectarHubVentas();
+                    try
+                    {
+                        if (Connection != null)
+                        {
+                            // RECONECTAR is set to "SI" before Stop, so the Disconnected
+                            // handler reconnects using the current settings. That handler
+                            // replaces Connection, so the old one is kept to dispose it.
+                            HubConnection anterior = Connection;
+                            RECONECTAR = "SI";
+                            anterior.Stop();
+                            anterior.Dispose();
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        escribirTexto("ERROR AL DESCONECTAR - " + ex.Message, "LOG");
+                        throw;
+                    }
                 }
                 else
                 {
-                    if (cambioConfig == "S" && CONECTADO == "S")
+                    if (CONECTADO == "N")
                     {
-                        try
-                        {
-                            if (Connection != null)
-                            {
-                                // RECONECTAR is set to "SI" before Stop, so the Disconnected
-                                // handler reconnects using the current settings. That handler
-                                // replaces Connection, so the old one is kept to dispose it.
-                                HubConnection anterior = Connection;
-                                RECONECTAR = "SI";
-                                anterior.Stop();
-                                anterior.Dispose();
-                            }
-                        }
-                        catch (Exception ex)
-                        {
-                            escribirTexto("ERROR AL DESCONECTAR - " + ex.Message, "LOG");
-                            throw;
-                        }
+                        escribirTexto("NO HAY ARCHIVO DE CONFIGURACIÓN VALIDO PARA INICIAR CONEXIÓN", "LOG");
                     }
-                    else
-                    {
-                        if (CONECTADO == "N")
-                        {
-                            escribirTexto("NO HAY ARCHIVO DE CONFIGURACIÓN VALIDO PARA INICIAR CONEXIÓN", "LOG");
-                        }
-                    }                    
-                }
-            }
-            catch (Exception)
-            {
-                throw;
+                }                    
             }
         }
 

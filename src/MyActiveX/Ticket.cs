@@ -406,11 +406,9 @@ namespace MyActiveX
             DrawItems();
             DrawTotales();
             DrawFooter();
-            // HeaderImage and headerImage are the same object, so this disposes it twice. After
-            // this the image cannot be drawn again on a later page.
+            // After this the image cannot be drawn again on a later page.
             if(headerImage!=null)
             {
-                HeaderImage.Dispose();
                 headerImage.Dispose();
             }
         }
@@ -1986,19 +1984,13 @@ namespace MyActiveX
 
         public byte[] ReadAllBytes(string fileName)
         {
-            try {
             byte[] buffer = null;
             using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 buffer = new byte[fs.Length];
                 fs.Read(buffer, 0, (int)fs.Length);
             }
-                return buffer;
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            return buffer;
         }
 
 
