@@ -60,7 +60,7 @@ namespace MyActiveX.Tests
             var servicio = Servicio();
             Assert.Equal("OK|Conexion establecida con el servidor", servicio.conectarHubVentas());
             Esperar(() => servicio.IdServicioWIN.StartsWith("WIN-"));
-            Assert.Contains("INVOKE conectarServicioWindows [\"10\", \"20\", \"127.0.0.1\", \"\"]", Hub());
+            Esperar(() => Hub().Contains("INVOKE conectarServicioWindows [\"10\", \"20\", \"127.0.0.1\", \"\"]"));
             Control("solicitarIdServicioWIN");
             Esperar(() => Hub().Contains($"INVOKE enviarDatosServicioWindows [\"10\", \"20\", \"127.0.0.1\", \"{servicio.IdServicioWIN}\"]"));
             string texto = "Imprimir ticket " + Guid.NewGuid();
@@ -91,7 +91,10 @@ namespace MyActiveX.Tests
             Assert.Equal("S", servicio.CONECTADO);
             servicio.IniciaConexion();
             Assert.Equal("S", servicio.CONECTADO);
-            // Only the old connection is stopped; the one that replaced it stays.
+            // Only the old connection is stopped; the one that replaced it stays. The hub's output is read
+            // as it comes, so the test waits for it and then a while longer for any further connection.
+            Esperar(() => Hub().Count(l => l.StartsWith("CONNECT")) >= 2 && Hub().Any(l => l.StartsWith("ABORT")));
+            Thread.Sleep(1500);
             Assert.Equal(2, Hub().Count(l => l.StartsWith("CONNECT")));
             Assert.Single(Hub(), l => l.StartsWith("ABORT"));
             servicio.DesconectarHubVentas();

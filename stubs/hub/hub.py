@@ -20,11 +20,13 @@ HUB = sys.argv[2] if len(sys.argv) > 2 else "ventasHub"
 KEEP_ALIVE = 5.0
 connections = {}  # connection token -> queue of hub calls for that client
 lock = threading.Lock()
+output = threading.Lock()  # one line at a time: handler threads log at once
 counter = {"connection": 0, "service": 0, "message": 0}
 
 
 def log(*parts):
-    print(*parts, flush=True)
+    with output:
+        print(*parts, flush=True)
 
 
 def next_id(kind):
